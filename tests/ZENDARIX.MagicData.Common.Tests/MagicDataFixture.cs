@@ -1,16 +1,23 @@
+using System;
+using System.IO;
 using Xunit;
 
 namespace ZENDARIX.MagicData.Common.Tests
 {
     /// <summary>
-    /// Runs every test of the library in one collection, after this fixture has written the first log line:
+    /// Starts the MagicData WebAPI stand-in on the tests' data file, and points MagicDataConnection at it.
+    /// Every test of the library runs in its collection, after the first log line written here:
     /// under Mono, once HttpRuntime (ObjectCache) is touched in a test AppDomain, App.config's log4net section is no longer read.
     /// </summary>
     public class MagicDataFixture
     {
+        public const string WebApiUrl = "http://127.0.0.1:5091/";
+
         public MagicDataFixture()
         {
-            CMMLog.Info("MagicData tests start");
+            CMMLog.Info("MagicData WebAPI stand-in starts at " + WebApiUrl);
+            MagicDataWebApi.Program.Start(WebApiUrl, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "testdata.json"));
+            MagicDataConnection.Instance.Initialize(WebApiUrl);
         }
     }
 
