@@ -56,29 +56,31 @@ namespace MagicDataWebApi
             if (!routes.Contains(route))
                 return null;
             var className = query["className"] ?? "";
-            if (classes[className] == null)
+            var classInfo = classes[className];
+            if (classInfo == null)
                 return new JArray();
             switch (route)
             {
                 case "GetClassProperty":
                     return new JArray(Properties(classes, className, query["incSonClassProperty"] == "True"));
                 case "GetLinkClassInfo":
-                    return new JArray(List(classes[className], "LinkClasses").Select(link => query["outIncInfo"] == "IncProperty"
+                    return new JArray(List(classInfo, "LinkClasses").Select(link => query["outIncInfo"] == "IncProperty"
                         ? new JObject(new JProperty("Name", link), new JProperty("Properties", new JArray(Properties(classes, (string)link, false))))
                         : new JObject(new JProperty("Name", link))));
                 case "EventProcessForAction":
-                    return new JArray(List(classes[className], "Events").Where(rule => (string)rule["Event"] == query["action"]));
+                    return new JArray(List(classInfo, "Events").Where(rule => (string)rule["Event"] == query["action"]));
                 default:
-                    return new JArray(List(classes[className], "Events").Where(rule => (string)rule["Event"] == query["method"]));
+                    return new JArray(List(classInfo, "Events").Where(rule => (string)rule["Event"] == query["method"]));
             }
         }
 
         private static IEnumerable<JToken> Properties(JObject classes, string className, bool incSonClassProperty)
         {
-            var properties = List(classes[className], "Properties");
+            var classInfo = classes[className];
+            var properties = List(classInfo, "Properties");
             if (!incSonClassProperty)
                 return properties;
-            return properties.Concat(List(classes[className], "SonClasses").SelectMany(son => Properties(classes, (string)son, true)));
+            return properties.Concat(List(classInfo, "SonClasses").SelectMany(son => Properties(classes, (string)son, true)));
         }
 
         private static IEnumerable<JToken> List(JToken classInfo, string name)
