@@ -52,13 +52,8 @@ namespace MagicDataWebApi
 
         private static JToken Answer(JObject classes, string route, NameValueCollection query)
         {
-            var routes = new[] { "GetClassProperty", "GetLinkClassInfo", "EventProcessForAction", "EventProcess" };
-            if (!routes.Contains(route))
-                return null;
             var className = query["className"] ?? "";
-            var classInfo = classes[className];
-            if (classInfo == null)
-                return new JArray();
+            var classInfo = ClassInfo(classes, className);
             switch (route)
             {
                 case "GetClassProperty":
@@ -69,18 +64,28 @@ namespace MagicDataWebApi
                         : new JObject(new JProperty("Name", link))));
                 case "EventProcessForAction":
                     return new JArray(List(classInfo, "Events").Where(rule => (string)rule["Event"] == query["action"]));
-                default:
+                case "EventProcess":
                     return new JArray(List(classInfo, "Events").Where(rule => (string)rule["Event"] == query["method"]));
+                default:
+                    return null;
             }
         }
 
         private static IEnumerable<JToken> Properties(JObject classes, string className, bool incSonClassProperty)
         {
-            var classInfo = classes[className];
+            var classInfo = ClassInfo(classes, className);
             var properties = List(classInfo, "Properties");
             if (!incSonClassProperty)
                 return properties;
             return properties.Concat(List(classInfo, "SonClasses").SelectMany(son => Properties(classes, (string)son, true)));
+        }
+
+        /// <summary>
+        /// The class of that name; an unknown class has no properties, son classes, linked classes or rules.
+        /// </summary>
+        private static JToken ClassInfo(JObject classes, string className)
+        {
+            return classes[className] ?? new JObject();
         }
 
         private static IEnumerable<JToken> List(JToken classInfo, string name)
