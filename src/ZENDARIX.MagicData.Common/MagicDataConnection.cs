@@ -250,9 +250,7 @@ namespace ZENDARIX.MagicData.Common
                     {
                         var parameters = new object[] { redisKey, eventHander };
                         var d = ExecDll(eventHander, parameters);
-                        if ((bool)d)
-                            result = true;
-                        else
+                        if (!(bool)d)
                             result = false;
                     }
 
@@ -261,9 +259,7 @@ namespace ZENDARIX.MagicData.Common
                     {
                         var parameters = new object[] { redisKey, eventHander , _DbTransaction};
                         dynamic d = ExecDll(eventHander, parameters);
-                        if (d.Success)
-                            result = true;
-                        else
+                        if (!d.Success)
                             result = false;
                     }
 
@@ -287,9 +283,7 @@ namespace ZENDARIX.MagicData.Common
                         string json = JsonConvert.SerializeObject(viewModel);
                         var c = this.GetWebRequest(eventHander.CN_S_WEBAPI_URL, json, "application/json");
                         var d = JsonConvert.DeserializeObject<MsgEntity>(c);
-                        if (d.Success)
-                            result = true;
-                        else
+                        if (!d.Success)
                             result = false;
 
                     }

@@ -11,7 +11,7 @@ using ZENDARIX.MagicData.Model;
 namespace ZENDARIX.MagicData.Common.Tests
 {
     /// <summary>
-    /// A caller's 同步DLL handler: succeeds unless the redisKey is "fail".
+    /// A caller's 同步DLL handlers: Handle succeeds unless the redisKey is "fail", Refuse always fails.
     /// </summary>
     public class SyncHandler
     {
@@ -22,10 +22,15 @@ namespace ZENDARIX.MagicData.Common.Tests
             Received = new object[] { redisKey, rule.CN_S_HANDLE_TYPE };
             return redisKey != "fail";
         }
+
+        public bool Refuse(string redisKey, EventModelHander rule)
+        {
+            return false;
+        }
     }
 
     /// <summary>
-    /// A caller's 同步事务DLL handler: succeeds unless the redisKey is "fail".
+    /// A caller's 同步事务DLL handlers: Handle succeeds unless the redisKey is "fail", Refuse always fails.
     /// </summary>
     public class TransactionHandler
     {
@@ -35,6 +40,11 @@ namespace ZENDARIX.MagicData.Common.Tests
         {
             Received = transaction;
             return new MsgEntity { Success = redisKey != "fail" };
+        }
+
+        public MsgEntity Refuse(string redisKey, EventModelHander rule, DbTransaction transaction)
+        {
+            return new MsgEntity { Success = false };
         }
     }
 
@@ -49,6 +59,7 @@ namespace ZENDARIX.MagicData.Common.Tests
             Assert.True(connection.EventProcess(EnentEnumType.Create, "SyncDll", "", "order-1"));
             Assert.Equal(new object[] { "order-1", "同步DLL" }, SyncHandler.Received);
             Assert.False(connection.EventProcess(EnentEnumType.Create, "SyncDll", "", "fail"));
+            Assert.False(connection.EventProcess(EnentEnumType.Create, "RefuseFirst", "", "order-1"));
         }
 
         [Fact]
@@ -59,6 +70,7 @@ namespace ZENDARIX.MagicData.Common.Tests
             Assert.True(connection.EventProcess(EnentEnumType.Create, "TransDll", "", "order-1", transaction));
             Assert.Same(transaction, TransactionHandler.Received);
             Assert.False(connection.EventProcess(EnentEnumType.Create, "TransDll", "", "fail", transaction));
+            Assert.False(connection.EventProcess(EnentEnumType.Create, "RefuseFirst", "", "order-1", transaction));
         }
 
         [Fact]
@@ -77,6 +89,9 @@ namespace ZENDARIX.MagicData.Common.Tests
                     Assert.Equal(redisKey, posted.Result.RedisKey);
                     Assert.Equal("http://127.0.0.1:5092/", posted.Result.EventHander.CN_S_WEBAPI_URL);
                 }
+                var answered = Task.Run(() => Answer(listener.GetContext()));
+                Assert.False(connection.EventProcess(EnentEnumType.Create, "RefuseBeforeWebApi", "", "order-1"));
+                Assert.True(answered.Wait(10000));
             }
             finally
             {
