@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq.Expressions;
 
 namespace ZENDARIX.MagicData.Common
@@ -11,6 +12,11 @@ namespace ZENDARIX.MagicData.Common
         /// </summary>
         /// <value>The parameter expression.</value>
         public ParameterExpression ParameterExpression { get; private set; }
+
+        /// <summary>
+        /// The parameters of lambdas nested in the expression, which keep their own binding.
+        /// </summary>
+        private readonly HashSet<ParameterExpression> innerParameters = new HashSet<ParameterExpression>();
 
         #endregion
 
@@ -40,13 +46,24 @@ namespace ZENDARIX.MagicData.Common
         }
 
         /// <summary>
+        /// Visits a nested lambda, whose own parameters are not replaced.
+        /// </summary>
+        /// <param name="node">The lambda.</param>
+        /// <returns>$Expression.</returns>
+        protected override Expression VisitLambda<T>(Expression<T> node)
+        {
+            innerParameters.UnionWith(node.Parameters);
+            return base.VisitLambda(node);
+        }
+
+        /// <summary>
         /// Visits the parameter.
         /// </summary>
         /// <param name="p">The p.</param>
         /// <returns>$Expression.</returns>
         protected override Expression VisitParameter(ParameterExpression p)
         {
-            return ParameterExpression;
+            return innerParameters.Contains(p) ? p : ParameterExpression;
         }
 
         #endregion
