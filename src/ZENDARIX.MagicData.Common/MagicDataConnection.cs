@@ -39,9 +39,7 @@ namespace ZENDARIX.MagicData.Common
 
         public string GetWebRequest(string param)
         {
-            var p = param;
             string result = "";
-            WebRequest req = null;
             HttpWebRequest request = null;
             Stream requestStream = null;
             HttpWebResponse response = null;
@@ -49,33 +47,29 @@ namespace ZENDARIX.MagicData.Common
             StreamReader reader = null;
             try
             {
-                req = WebRequest.Create(p);
-                req.Timeout = 60000;
-                request = req as HttpWebRequest;
+                request = (HttpWebRequest)WebRequest.Create(param);
                 request.Timeout = 60000;
                 request.KeepAlive = false;
                 request.Method = "POST";
                 request.ContentType = "application/x-www-form-urlencoded";
 
                 var encoding = Encoding.UTF8;
-                var bytes = encoding.GetBytes(p.Substring(p.IndexOf("?") + 1, p.Length - p.IndexOf("?") - 1));
+                var bytes = encoding.GetBytes(param.Substring(param.IndexOf("?") + 1, param.Length - param.IndexOf("?") - 1));
                 request.ContentLength = bytes.Length;
                 requestStream = request.GetRequestStream();
                 requestStream.Write(bytes, 0, bytes.Length);
 
-                response = (HttpWebResponse)req.GetResponse();
+                response = (HttpWebResponse)request.GetResponse();
                 responseStream = response.GetResponseStream();
                 reader = new StreamReader(responseStream, Encoding.UTF8);
                 result = reader.ReadToEnd();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 return string.Empty;
             }
             finally
             {
-                if (req != null)
-                    req.Abort();
                 if (request != null)
                     request.Abort();
                 if (response != null)
@@ -112,9 +106,8 @@ namespace ZENDARIX.MagicData.Common
             string result = "";
             try
             {
-                WebRequest req = WebRequest.Create(url);
-                req.Timeout = 1000000;
-                HttpWebRequest request = req as HttpWebRequest;
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
+                request.Timeout = 1000000;
                 request.Method = "post";
                 request.ContentType = contentType;
                 request.KeepAlive = false;
@@ -126,7 +119,7 @@ namespace ZENDARIX.MagicData.Common
                 //写入数据
                 requestStream.Write(bytes, 0, bytes.Length);
 
-                HttpWebResponse response = (HttpWebResponse)req.GetResponse();
+                HttpWebResponse response = (HttpWebResponse)request.GetResponse();
                 Stream responseStream = response.GetResponseStream();
                 StreamReader reader = new StreamReader(responseStream, Encoding.UTF8);
                 result = reader.ReadToEnd();
@@ -134,10 +127,6 @@ namespace ZENDARIX.MagicData.Common
                 {
                     result = result.Replace("\\", "");
                     result = result.TrimEnd('"').TrimStart('"');
-                }
-                if (req != null)
-                {
-                    req.Abort();
                 }
                 if (request != null)
                 {
