@@ -338,14 +338,14 @@ namespace ZENDARIX.MagicData.Common
             string methodName = hander.CN_S_METHOD_NAME;
 
             //指定要动态创建的类是在哪一个dll或exe(得到创建类的路径)
-            ObjectHandle handel;
+            ObjectHandle handle;
             object cacheObject = ObjectCache.GetCache(nameSpace);
             if (cacheObject == null)
             {
                 try
                 {
-                    handel = Activator.CreateInstance(dllName, nameSpace);
-                    ObjectCache.SetCache(nameSpace, handel);
+                    handle = Activator.CreateInstance(dllName, nameSpace);
+                    ObjectCache.SetCache(nameSpace, handle);
                 }
                 catch(Exception ex)
                 {
@@ -353,12 +353,11 @@ namespace ZENDARIX.MagicData.Common
                 }
             }
             else
-                handel= cacheObject as ObjectHandle;
-            object user1 = handel.Unwrap();
-            Type ctype = user1.GetType();
-            var MyMethod = ctype.GetMethod(methodName);
-            var s = MyMethod.Invoke(user1, parameters);
-            return s;
+                handle= cacheObject as ObjectHandle;
+            object handler = handle.Unwrap();
+            Type ctype = handler.GetType();
+            var method = ctype.GetMethod(methodName);
+            return method.Invoke(handler, parameters);
         }
     }
 }
