@@ -11,7 +11,7 @@ namespace ZENDARIX.MagicData.Common
         /// <typeparam name="T">实体类型</typeparam>
         /// <param name="T">真表达式</param>
         /// <param name="T">1=1</param>
-        /// <returns>Expression[бT]</returns>
+        /// <returns>Expression&lt;Func&lt;T, bool&gt;&gt;</returns>
         public static Expression<Func<T, bool>> True<T>()
         {
             var parameter = Expression.Parameter(typeof(T), "f");
@@ -24,7 +24,7 @@ namespace ZENDARIX.MagicData.Common
         /// <typeparam name="T">实体类型</typeparam>
         /// <param name="T">假表达式</param>
         /// <param name="T">1=2</param>
-        /// <returns>Expression[бT]</returns>
+        /// <returns>Expression&lt;Func&lt;T, bool&gt;&gt;</returns>
         public static Expression<Func<T, bool>> False<T>()
         {
             var parameter = Expression.Parameter(typeof(T), "f");
@@ -37,7 +37,7 @@ namespace ZENDARIX.MagicData.Common
         /// <typeparam name="T">实体类型</typeparam>
         /// <param name="exp_left">左子控件</param>
         /// <param name="exp_right">右子控件</param>
-        /// <returns>Expression[бT]</returns>
+        /// <returns>Expression&lt;Func&lt;T, bool&gt;&gt;</returns>
         public static Expression<Func<T, bool>> And<T>(this Expression<Func<T, bool>> exp_left, Expression<Func<T, bool>> exp_right)
         {
             ParameterExpression parameterFollowExpr = Expression.Parameter(typeof(T), "candidate");
@@ -49,12 +49,12 @@ namespace ZENDARIX.MagicData.Common
         }
 
         /// <summary>
-        /// The O r.
+        /// The OR.
         /// </summary>
         /// <typeparam name="T">实体类型</typeparam>
         /// <param name="exp_left">左子控件</param>
         /// <param name="exp_right">右子控件</param>
-        /// <returns>Expression[бT]</returns>
+        /// <returns>Expression&lt;Func&lt;T, bool&gt;&gt;</returns>
         public static Expression<Func<T, bool>> Or<T>(this Expression<Func<T, bool>> exp_left, Expression<Func<T, bool>> exp_right)
         {
             ParameterExpression parameterFollowExpr = Expression.Parameter(typeof(T), "candidate");
